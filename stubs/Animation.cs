@@ -1,4 +1,5 @@
-// Stand-in for Unity's animation: an Animator keeps its parameters; a controller lists its clips.
+// Stand-in for Unity's animation: an Animator keeps its parameters; a controller lists its clips,
+// each tied to a parameter's value.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -30,7 +31,17 @@ namespace UnityEngine
     public class AnimationClip : Object
     {
         public float length;
+        internal string parameter;
+        internal int value;
         internal List<AnimationEvent> events = new List<AnimationEvent>();
+
+        // Host: a clip that the controller ties to a parameter taking a value.
+        public AnimationClip(string parameter, int value, float length)
+        {
+            this.parameter = parameter;
+            this.value = value;
+            this.length = length;
+        }
 
         public void AddEvent(AnimationEvent evt)
         {

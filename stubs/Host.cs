@@ -20,6 +20,8 @@ namespace UnityEngine
         }
 
         internal static List<GameObject> objects = new List<GameObject>();
+        // Host: every object of the scene, active or not, in creation order.
+        public static IReadOnlyList<GameObject> Objects { get { return objects; } }
         internal static List<Job> jobs = new List<Job>();
         internal static List<KeyValuePair<Object, double>> dooms = new List<KeyValuePair<Object, double>>();
         static List<Action> later = new List<Action>();
