@@ -100,6 +100,7 @@ namespace UnityEngine
                     Call(b, "Start");
                 }
             }
+            Live<Rigidbody>().ForEach(r => r.Step());
             foreach (MonoBehaviour b in Live<MonoBehaviour>())
             {
                 if (b.started && Runs(b))
@@ -130,6 +131,7 @@ namespace UnityEngine
                     }
                 }
             }
+            Live<Animator>().ForEach(a => a.Step());
             foreach (KeyValuePair<Object, double> d in dooms.ToList())
             {
                 if (d.Value <= time + 1e-6)

@@ -26,6 +26,26 @@ static class Game
         Host.LoadScene("play");
     }
 
+    // A match under way: the countdown has run and the enemies stand.
+    public static void Match(string ad = "0")
+    {
+        Start(ad);
+        Do("wait 0.1\nclick manager startGame 0\nwait 4.2");
+    }
+
+    public static EnemyControl[] Enemies()
+    {
+        return Host.Objects.SelectMany(g => g.GetComponents<EnemyControl>()).ToArray();
+    }
+
+    // Stands an enemy at a place, heading for another.
+    public static EnemyControl Place(EnemyControl enemy, Vector3 at, Vector3 towards)
+    {
+        enemy.transform.position = at;
+        enemy.pointTran.position = towards;
+        return enemy;
+    }
+
     public static void Do(string commands)
     {
         foreach (string line in commands.Split('\n'))
