@@ -1,3 +1,5 @@
+using System;
+using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -9,6 +11,8 @@ public static class PlayScene
 {
     // Each map's floor: centre x, centre z, width, depth; it holds the map's spawn range.
     static readonly float[,] floors = { { 0, -1.5f, 38, 17 }, { 0, 2.5f, 26, 21 }, { 0, 0.5f, 34, 19 } };
+    // What a click on a button of that name calls, as its OnClick is wired in the editor.
+    public static readonly Dictionary<string, Action> buttons = new Dictionary<string, Action>();
 
     public static void Setup()
     {
@@ -92,6 +96,7 @@ public static class PlayScene
         ui.TimerLabel = Make("TimerLabel", canvas).AddComponent<Text>();
         ui.Hint = Make("Hint", canvas);
         ui.stuggleImg = Make("stuggleImg", canvas);
+        buttons["stuggleImg"] = ui.OnStuggleClick;
         foreach (GameObject hidden in new[] { ui.lockImg, ui.sound2, ui.gamePanel, ui.resultPanel, ui.failPanel, ui.TimerLabel.gameObject, ui.Hint, ui.stuggleImg })
         {
             hidden.SetActive(false);

@@ -66,7 +66,17 @@ public static class Program
                 Find("nameField").GetComponent<InputField>().text = line.Split('#')[0].Trim().Substring(4).Trim();
                 break;
             case "click":
-                Click(Find(w[1]), w[2], w.Length > 3 ? w[3] : null);
+                if (w.Length == 2)
+                {
+                    if (Find(w[1]).activeInHierarchy)
+                    {
+                        PlayScene.buttons[w[1]]();
+                    }
+                }
+                else
+                {
+                    Click(Find(w[1]), w[2], w.Length > 3 ? w[3] : null);
+                }
                 break;
             case "look":
                 Look();

@@ -332,6 +332,14 @@ public class UIControler : MonoBehaviour
         print("开启无敌模式");
     }
     /// <summary>
+    /// 挣脱按钮
+    /// </summary>
+    public void OnStuggleClick()
+    {
+        player.isMustGetOut = true;
+        stuggleImg.SetActive(false);
+    }
+    /// <summary>
     /// 加等级按钮
     /// </summary>
     public void OnAddLevelClick()

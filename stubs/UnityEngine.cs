@@ -235,9 +235,17 @@ namespace UnityEngine
             return children.FirstOrDefault(c => c.name == n);
         }
 
-        // Keeps the world position and rotation.
+        // Keeps the world position and rotation; refuses a parent below itself.
         public void SetParent(Transform p)
         {
+            for (Transform t = p; t != null; t = t.parent)
+            {
+                if (t == this)
+                {
+                    Debug.LogError("A transform cannot be parented below itself.");
+                    return;
+                }
+            }
             Vector3 pos = position;
             Quaternion rot = rotation;
             if (parentTransform != null)

@@ -101,6 +101,29 @@ public class MatchTests
     }
 
     [Fact]
+    public void AGrabbedPlayerTapsThePromptAndBreaksFree()
+    {
+        Game.Match();
+        Facing();
+        for (int i = 0; i < 600 && Player.parent == null; i++)
+        {
+            Host.Frame();
+        }
+        Transform enemy = Player.parent;
+        Game.Do("click stuggleImg\nwait 1");
+        Assert.Equal(1, Game.Count("玩家挣脱"));
+        Assert.False(Game.Find("stuggleImg").activeSelf);
+        Assert.Equal("enemys", Player.parent.name);
+        Assert.Equal(2, enemy.childCount);
+        Assert.Equal(0, Player.position.y);
+        Game.Do("wait 2.1");
+        Assert.True(PlayerControler.instence.etc.enabled && PlayerControler.instence.isRun);
+        Assert.Equal(1, PlayerControler.instence.animator.GetInteger("isrun"));
+        Game.Do("wait 3");
+        Assert.False(SDKManager._instance.isDie);
+    }
+
+    [Fact]
     public void WinningShowsTheResultSavesTheNextMapAndOffersALockedColour()
     {
         Game.Start("2", () => PlayerPrefs.SetInt("customsNum", 2));
