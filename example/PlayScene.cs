@@ -81,6 +81,9 @@ public static class PlayScene
         ui.jlStartButton = Make("jlStartButton", ui.mainPanel.transform, 150);
         ui.jlAddLvButton = Make("jlAddLvButton", ui.mainPanel.transform, 150, -100);
         ui.jlcolorButton = Make("jlcolorButton", ui.mainPanel.transform, 150, 100);
+        ui.jlSkinButton = Make("jlSkinButton", ui.mainPanel.transform, 150, 200);
+        ui.colorToggle = Make("colorToggle", ui.mainPanel.transform, -300, 100).AddComponent<Toggle>();
+        ui.skinToggle = Make("skinToggle", ui.mainPanel.transform, -300, -100).AddComponent<Toggle>();
         ui.lockImg = Make("lockImg", ui.mainPanel.transform);
         ui.sound1 = Make("sound1", ui.mainPanel.transform);
         ui.sound2 = Make("sound2", ui.mainPanel.transform);
