@@ -28,8 +28,9 @@ public static class PlayScene
             {
                 Resources.Add("head/head_" + i, Make("head_" + i, null));
             }
-            Make("SDKManager", null).AddComponent<SDKManager>();
-            Resources.Add("SDKManager", GameObject.Find("SDKManager"));
+            GameObject sdk = Make("SDKManager", null);
+            sdk.AddComponent<SDKManager>();
+            Resources.Add("SDKManager", sdk);
             GameObject hint = Make("PopupHint", null);
             Make("Text", hint.transform).AddComponent<Text>();
             Resources.Add("UI/PopupHint", hint);

@@ -66,13 +66,16 @@ namespace UnityEngine
             velocity.y -= 9.81f * Time.deltaTime;
             Vector3 from = transform.position, to = from + velocity * Time.deltaTime;
             Collider own = GetComponent<Collider>();
-            foreach (BoxCollider box in Host.Live<BoxCollider>())
+            if (own != null && own.enabled)
             {
-                float top = box.transform.position.y + box.center.y + box.size.y / 2;
-                if (own != null && own.enabled && box.enabled && box != own && from.y >= top - 1e-3f && to.y <= top && box.Holds(new Vector3(to.x, top, to.z)))
+                foreach (BoxCollider box in Host.Live<BoxCollider>())
                 {
-                    to.y = top;
-                    velocity = Vector3.zero;
+                    float top = box.transform.position.y + box.center.y + box.size.y / 2;
+                    if (box.enabled && box != own && from.y >= top - 1e-3f && to.y <= top && box.Holds(new Vector3(to.x, top, to.z)))
+                    {
+                        to.y = top;
+                        velocity = Vector3.zero;
+                    }
                 }
             }
             transform.position = to;
