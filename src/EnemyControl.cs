@@ -120,9 +120,9 @@ public class EnemyControl : MonoBehaviour
             ani.SetInteger("enemy2", 1);
         }
 
-        // The carried player broke free, so release it, resume running and cancel the pending
-        // throw. Stopping by name matches how DelayThorw was started.
-        if (transform.childCount >= 3 && player.GetComponent<PlayerControler>().isMustGetOut)
+        // The carried player broke free, so its carrier releases it, resumes running and cancels
+        // the pending throw. Stopping by name matches how DelayThorw was started.
+        if (transform.childCount >= 3 && player.parent == transform && player.GetComponent<PlayerControler>().isMustGetOut)
         {
             player.GetComponent<PlayerControler>().isMustGetOut = false;
             player.GetComponent<PlayerControler>().BreakFree();
@@ -197,7 +197,7 @@ public class EnemyControl : MonoBehaviour
 
                                 if (i < 6)
                                 {
-                                    if (player.GetComponent<PlayerControler>().isInvincible)
+                                    if (hit.transform.tag.Equals("Player") && player.GetComponent<PlayerControler>().isInvincible)
                                     {
                                         ani.SetInteger("enemy3", 1);
                                         return;

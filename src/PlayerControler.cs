@@ -101,8 +101,8 @@ public class PlayerControler : MonoBehaviour {
                 terget.transform.SetParent(UIControler.instence.enemys.transform);
                 Rigidbody SCR = terget.gameObject.AddComponent<Rigidbody>();
                 SCR.constraints = RigidbodyConstraints.FreezeRotationX;
-                // This assignment replaces the one above, so only Z rotation stays frozen.
-                SCR.constraints = RigidbodyConstraints.FreezeRotationZ;
+                // Z rotation is frozen as well as X.
+                SCR.constraints |= RigidbodyConstraints.FreezeRotationZ;
                 terget.transform.GetComponent<CapsuleCollider>().enabled = true;
                 if (transform.childCount < 3)
                 {

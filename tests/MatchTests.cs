@@ -7,10 +7,10 @@ public class MatchTests
     static Transform Player { get { return PlayerControler.instence.transform; } }
 
     // An enemy standing just ahead of the player, facing it.
-    static EnemyControl Facing()
+    static EnemyControl Facing(int index = 0)
     {
         PlayerControler.instence.isRun = false;
-        EnemyControl enemy = Game.Place(Game.Enemies()[0], Player.position + Player.forward * 1.2f, Player.position);
+        EnemyControl enemy = Game.Place(Game.Enemies()[index], Player.position + Player.forward * 1.2f, Player.position);
         enemy.isRun = false;
         enemy.transform.LookAt(Player.position);
         return enemy;
@@ -104,12 +104,18 @@ public class MatchTests
     public void AGrabbedPlayerTapsThePromptAndBreaksFree()
     {
         Game.Match();
-        Facing();
-        for (int i = 0; i < 600 && Player.parent == null; i++)
+        // The first enemy, which updates before the player's carrier, carries another enemy.
+        EnemyControl[] enemies = Game.Enemies();
+        Game.Place(enemies[1], Player.position + new Vector3(-5, 0, 1.2f), Player.position).isRun = false;
+        Game.Place(enemies[0], Player.position + new Vector3(-5, 0, 0), enemies[1].transform.position).isRun = false;
+        enemies[0].transform.LookAt(enemies[1].transform.position);
+        Facing(7);
+        for (int i = 0; i < 600 && (Player.parent == null || enemies[1].transform.parent != enemies[0].transform); i++)
         {
             Host.Frame();
         }
         Transform enemy = Player.parent;
+        Assert.Equal(enemies[0].transform, enemies[1].transform.parent);
         Game.Do("click stuggleImg\nwait 1");
         Assert.Equal(1, Game.Count("玩家挣脱"));
         Assert.False(Game.Find("stuggleImg").activeSelf);
@@ -121,6 +127,7 @@ public class MatchTests
         Assert.Equal(1, PlayerControler.instence.animator.GetInteger("isrun"));
         Game.Do("wait 3");
         Assert.False(SDKManager._instance.isDie);
+        Assert.NotEqual(enemies[0].transform, enemies[1].transform.parent);
     }
 
     [Fact]
