@@ -127,8 +127,8 @@ public static class Program
         {
             Console.WriteLine(Describe(panel) + " |" + string.Concat(Descendants(panel).Select(t => " " + Describe(t))));
         }
-        PlayerControler p = PlayerControler.instence;
-        Transform head = UIControler.instence.headParent;
+        PlayerControler p = PlayerControler.instance;
+        Transform head = UIControler.instance.headParent;
         Console.WriteLine("player " + p.nameLabel.text + ": colour " + p.transform.Find("Sphere001").GetComponent<SkinnedMeshRenderer>().materials[0].mainTexture.name
             + ", head " + (head.childCount > 0 ? head.GetChild(0).name : "none") + ", at " + p.transform.position + ", isrun " + p.animator.GetInteger("isrun"));
         Console.WriteLine("enemies " + Manager._instance.enemyNum);

@@ -24,7 +24,7 @@ public class EnemyControl : MonoBehaviour
     private bool isThrow;
 
     [HideInInspector]
-    public Transform terget;
+    public Transform target;
     private bool isEnemyAnim;
 
     public ETCJoystick etc; public bool flag = true;
@@ -105,7 +105,7 @@ public class EnemyControl : MonoBehaviour
     {
         enemyCanvas.LookAt(new Vector3(cameras.position.x, enemyCanvas.position.y, cameras.position.z));
 
-        EnemyAnim(terget, new Vector3(0.965f, 1.252f, -0.745f));
+        EnemyAnim(target, new Vector3(0.965f, 1.252f, -0.745f));
 
         // The child count doubles as grab state: two children is the normal body, and a third is a
         // fighter parented here by Scoop.
@@ -121,14 +121,14 @@ public class EnemyControl : MonoBehaviour
         }
 
         // The carried player broke free, so its carrier releases it, resumes running and cancels
-        // the pending throw. Stopping by name matches how DelayThorw was started.
+        // the pending throw. Stopping by name matches how DelayThrow was started.
         if (transform.childCount >= 3 && player.parent == transform && player.GetComponent<PlayerControler>().isMustGetOut)
         {
             player.GetComponent<PlayerControler>().isMustGetOut = false;
             player.GetComponent<PlayerControler>().BreakFree();
             PlayRun();
-            terget = null;
-            StopCoroutine("DelayThorw");
+            target = null;
+            StopCoroutine("DelayThrow");
             print("玩家挣脱");
         }
 
@@ -209,12 +209,12 @@ public class EnemyControl : MonoBehaviour
                                             // The player loses joystick control while carried and
                                             // sees the struggle prompt.
                                             player.GetComponent<PlayerControler>().etc.enabled = false;
-                                            UIControler.instence.stuggleImg.SetActive(true);
+                                            UIControler.instance.stuggleImg.SetActive(true);
                                         }
 
                                         ani.SetInteger("enemy3", 2);
                                         Scoop(hit.transform);
-                                        StartCoroutine("DelayThorw");
+                                        StartCoroutine("DelayThrow");
                                     }
                                 }
                                 else
@@ -243,7 +243,7 @@ public class EnemyControl : MonoBehaviour
 
     }
 
-    IEnumerator DelayThorw()
+    IEnumerator DelayThrow()
     {
 
         // The throw comes after a whole number of seconds, 2 to 5.
@@ -251,7 +251,7 @@ public class EnemyControl : MonoBehaviour
 
         yield return new WaitForSeconds(runm);
 
-        Thorw();
+        Throw();
     }
 
     /// <summary>
@@ -263,7 +263,7 @@ public class EnemyControl : MonoBehaviour
         // collider is disabled and the Rigidbody removed so the target rides along.
         t.SetParent(transform);
 
-        terget = t.transform;
+        target = t.transform;
 
         isEnemyAnim = true;
 
@@ -312,7 +312,7 @@ public class EnemyControl : MonoBehaviour
         }
     }
 
-    void Thorw()
+    void Throw()
     {
         isThrow = true;
 
@@ -388,7 +388,7 @@ public class EnemyControl : MonoBehaviour
     {
         // With fewer than three children the target has escaped. The flags still reset after 0.4
         // seconds.
-        if (terget == null || transform.childCount < 3)
+        if (target == null || transform.childCount < 3)
         {
             Debug.Log("目标物体为空,人物可能逃脱成功");
             Invoke("OverThrow", 0.4f);
@@ -397,29 +397,29 @@ public class EnemyControl : MonoBehaviour
         else
         {
             // Scoop destroyed the Rigidbody, so one is added back to receive the impulse.
-            if (terget.GetComponent<Rigidbody>() == null)
+            if (target.GetComponent<Rigidbody>() == null)
             {
-                terget.gameObject.AddComponent<Rigidbody>();
+                target.gameObject.AddComponent<Rigidbody>();
             }
 
-            Rigidbody rig = terget.GetComponent<Rigidbody>();
+            Rigidbody rig = target.GetComponent<Rigidbody>();
 
-            if (terget.GetComponent<PlayerControler>() != null)
+            if (target.GetComponent<PlayerControler>() != null)
             {
-                if (terget == null || rig == null) return;
+                if (target == null || rig == null) return;
 
                 // The target leaves the carrier's hierarchy first. The impulse is 10 along forward
                 // plus up, about 45 degrees upward when forward is level.
-                terget.parent = enemys;
+                target.parent = enemys;
                 rig.AddForce((transform.forward + Vector3.up) * 10, ForceMode.Impulse);
 
                 // This stops the camera follow.
                 SDKManager._instance.isDie = true;
 
             }
-            else if (terget.GetComponent<EnemyControl>() != null)
+            else if (target.GetComponent<EnemyControl>() != null)
             {
-                terget.parent = enemys;
+                target.parent = enemys;
                 rig.AddForce((transform.forward + Vector3.up) * 10, ForceMode.Impulse);
             }
             else
@@ -449,7 +449,7 @@ public class EnemyControl : MonoBehaviour
         // enemy goes.
         if (Manager._instance.enemyNum == 0)
         {
-            UIControler.instence.setResult();
+            UIControler.instance.setResult();
         }
     }
 

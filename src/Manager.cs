@@ -75,14 +75,14 @@ public class Manager : MonoBehaviour {
     {
         if (ggType == 1)
         {
-            BunnerPlay();
+            BannerPlay();
         }else if (ggType == 2)
         {
-            BunnerPlay();
+            BannerPlay();
         }else if (ggType == 3)
         {
 
-            BunnerPlay();
+            BannerPlay();
         }
     }
     /// <summary>
@@ -93,7 +93,7 @@ public class Manager : MonoBehaviour {
     {
         // Throws on a non-numeric id; a value outside 1 to 3 leaves adInterval unchanged.
         ggType = int.Parse(id);
-        UIControler.instence.SetJlButton();
+        UIControler.instance.SetJlButton();
         Debug.Log("Unity取到参数：" + ggType);
         // Type 1 gets a 60-second interval, type 2 gets 30 and type 3 gets 10.
         if (ggType == 1)
@@ -178,7 +178,7 @@ public class Manager : MonoBehaviour {
     /// <summary>
     /// 打开BannerAd广告
     /// </summary>
-    public void BunnerPlay()
+    public void BannerPlay()
     {
         using (AndroidJavaClass jc = new AndroidJavaClass("com.unity3d.player.UnityPlayer"))
         using (AndroidJavaObject jo = jc.GetStatic<AndroidJavaObject>("currentActivity"))

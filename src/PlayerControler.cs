@@ -3,12 +3,12 @@ using UnityEngine;
 public class PlayerControler : MonoBehaviour {
 
     public Animator animator;
-    public static PlayerControler instence;
+    public static PlayerControler instance;
 
     bool isEmbrace = true;
     int clickTimer;
     bool isTriggerClick;
-    bool isTriggerDublueClick;
+    bool isTriggerDoubleClick;
     bool isEnemyAnim;
     bool isThrow;
     [HideInInspector]
@@ -18,7 +18,7 @@ public class PlayerControler : MonoBehaviour {
     [HideInInspector]
     public bool isMustGetOut;
     [HideInInspector]
-    public Transform terget;
+    public Transform target;
     public ETCJoystick etc;
     [HideInInspector]
     public bool isInvincible;
@@ -28,7 +28,7 @@ public class PlayerControler : MonoBehaviour {
     // Use this for initialization
     void Awake()
     {
-        instence = this;
+        instance = this;
     }
 
 
@@ -75,10 +75,10 @@ public class PlayerControler : MonoBehaviour {
         if (isFail)
         {
             isFail = true;
-            UIControler.instence.stuggleImg.SetActive(false);
+            UIControler.instance.stuggleImg.SetActive(false);
         }
         // Each frame moves a newly grabbed enemy 0.1 units toward its carry pose until it arrives.
-        EnemyAnim(terget, new Vector3(0.769F, 2.063F, -0.643F));
+        EnemyAnim(target, new Vector3(0.769F, 2.063F, -0.643F));
         
         if (isTriggerClick)
         {
@@ -98,29 +98,29 @@ public class PlayerControler : MonoBehaviour {
             if(Random.Range(1,500) == 1)
             {
                 
-                terget.transform.SetParent(UIControler.instence.enemys.transform);
-                Rigidbody SCR = terget.gameObject.AddComponent<Rigidbody>();
+                target.transform.SetParent(UIControler.instance.enemys.transform);
+                Rigidbody SCR = target.gameObject.AddComponent<Rigidbody>();
                 SCR.constraints = RigidbodyConstraints.FreezeRotationX;
                 // Z rotation is frozen as well as X.
                 SCR.constraints |= RigidbodyConstraints.FreezeRotationZ;
-                terget.transform.GetComponent<CapsuleCollider>().enabled = true;
+                target.transform.GetComponent<CapsuleCollider>().enabled = true;
                 if (transform.childCount < 3)
                 {
                     animator.SetInteger("isrun", 0);
                 }
-                if(terget.GetComponent<EnemyControl>() != null)
+                if(target.GetComponent<EnemyControl>() != null)
                 {
-                    terget.GetComponent<EnemyControl>().RecoverRun();
+                    target.GetComponent<EnemyControl>().RecoverRun();
                 }
                 
-                terget = null;
+                target = null;
                 
             }
             if (Input.GetMouseButtonDown(0))
             {
                 // A second tap inside the double-tap window throws; the tap still sets
                 // isTriggerClick and starts a new window.
-                if (isTriggerDublueClick)
+                if (isTriggerDoubleClick)
                 {
                     clickTimer = 0;
                     isThrow = true;
@@ -128,7 +128,7 @@ public class PlayerControler : MonoBehaviour {
                     animator.SetInteger("isrun2", 1);
                     Invoke("ThrowComplete", 0.2f);
                     isTriggerClick = false;
-                    isTriggerDublueClick = false;
+                    isTriggerDoubleClick = false;
                 }
                 isTriggerClick = true;
             }
@@ -158,7 +158,7 @@ public class PlayerControler : MonoBehaviour {
         // below.
         if (transform.position.y <= -2)
         {
-            UIControler.instence.failPanel.SetActive(true);
+            UIControler.instance.failPanel.SetActive(true);
         }
         Debug.DrawRay(up, transform.forward * 1.2F, Color.red);
     }
@@ -172,7 +172,7 @@ public class PlayerControler : MonoBehaviour {
         // Parenting the enemy makes the player's childCount 3, which is what the carry and throw
         // logic checks.
         t.transform.parent = transform;
-        terget = t.transform;
+        target = t.transform;
         isEnemyAnim = true;
         t.transform.localEulerAngles = new Vector3(-138.71F, 88.519F, 0.71F);
         // Collider off and Rigidbody removed so the carried enemy stays with the player and is not
@@ -217,7 +217,7 @@ public class PlayerControler : MonoBehaviour {
     {
         if (isThrow)
         {
-            if (transform.Find("enemy(Clone)") != null && terget != null)
+            if (transform.Find("enemy(Clone)") != null && target != null)
             {
                 Rigidbody r = transform.Find("enemy(Clone)").gameObject.AddComponent<Rigidbody>();
                 transform.Find("enemy(Clone)").parent = transform.parent;
@@ -260,13 +260,13 @@ public class PlayerControler : MonoBehaviour {
         // double tap.
         if (clickTimer < 40)
         {
-            isTriggerDublueClick = true;
+            isTriggerDoubleClick = true;
         }
         else if (clickTimer >= 40)
         {
             clickTimer = 0;
             isTriggerClick = false;
-            isTriggerDublueClick = false;
+            isTriggerDoubleClick = false;
         }
     }
 

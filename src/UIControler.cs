@@ -14,7 +14,7 @@ public class UIControler : MonoBehaviour
     /// Set in Awake so other scripts can reach the menu as soon as the scene loads; the newest
     /// instance replaces any earlier one.
     /// </summary>
-    public static UIControler instence;
+    public static UIControler instance;
 
     public Transform enemyPoint;
     public Material[] arr;
@@ -55,7 +55,7 @@ public class UIControler : MonoBehaviour
 
     private void Awake()
     {
-        instence = this;
+        instance = this;
         // The sound setting is applied only if it was saved before. Otherwise both icons keep
         // their scene state, and Update saves that state.
         if (PlayerPrefs.HasKey("audioSource"))
@@ -190,7 +190,7 @@ public class UIControler : MonoBehaviour
     {
         if (skinTypeNum == 1)
         {
-            Material mat = PlayerControler.instence.transform.Find("Sphere001").GetComponent<SkinnedMeshRenderer>().materials[0];
+            Material mat = PlayerControler.instance.transform.Find("Sphere001").GetComponent<SkinnedMeshRenderer>().materials[0];
 
             skinCount = skinCount + i;
             skinCountBtCount++;
@@ -220,7 +220,7 @@ public class UIControler : MonoBehaviour
             {
                 lockImg.SetActive(false);
             }
-            PlayerControler.instence.transform.Find("Sphere001").GetComponent<SkinnedMeshRenderer>().materials[0].mainTexture = Resources.Load<Texture>("Material/enemy/man" + (skinCount + 1));
+            PlayerControler.instance.transform.Find("Sphere001").GetComponent<SkinnedMeshRenderer>().materials[0].mainTexture = Resources.Load<Texture>("Material/enemy/man" + (skinCount + 1));
         }
         else if (skinTypeNum == 2)
         {
@@ -366,7 +366,7 @@ public class UIControler : MonoBehaviour
             Invoke("CloseInvincible", 20);
         }
         isPause = false;
-        PlayerControler.instence.setPlayerAnim();
+        PlayerControler.instance.setPlayerAnim();
         GameObject go = Resources.Load<GameObject>("Prefab/Player/enemy/enemy");
         // Always eight enemies. Integer Random.Range excludes its upper bound, so map 0 gives x in
         // -17..16 and z in -8..2. Float overloads include it, so map 1 gives z from -5.5 to 11.
@@ -499,7 +499,7 @@ public class UIControler : MonoBehaviour
     {
         resultPanel.SetActive(true);
         Manager._instance.isPlay = false;
-        PlayerControler.instence.animator.SetInteger("isrun", 10);
+        PlayerControler.instance.animator.SetInteger("isrun", 10);
     }
 
     public void setSound()

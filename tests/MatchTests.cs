@@ -4,12 +4,12 @@ using Xunit;
 
 public class MatchTests
 {
-    static Transform Player { get { return PlayerControler.instence.transform; } }
+    static Transform Player { get { return PlayerControler.instance.transform; } }
 
     // An enemy standing just ahead of the player, facing it.
     static EnemyControl Facing(int index = 0)
     {
-        PlayerControler.instence.isRun = false;
+        PlayerControler.instance.isRun = false;
         EnemyControl enemy = Game.Place(Game.Enemies()[index], Player.position + Player.forward * 1.2f, Player.position);
         enemy.isRun = false;
         enemy.transform.LookAt(Player.position);
@@ -20,7 +20,7 @@ public class MatchTests
     public void TapGrabsTheEnemyAheadAndADoubleTapThrowsItOff()
     {
         Game.Match();
-        PlayerControler.instence.hitProbability = 11;
+        PlayerControler.instance.hitProbability = 11;
         EnemyControl enemy = Game.Place(Game.Enemies()[0], Player.position + Player.forward * 1.2f, Player.position + Player.forward * 10);
         Game.Do("tap\nwait 0.2");
         Assert.Equal(Player, enemy.transform.parent);
@@ -36,8 +36,8 @@ public class MatchTests
     public void ACarriedEnemySlipsFreeLandsAndStandsUp()
     {
         Game.Match();
-        PlayerControler.instence.hitProbability = 11;
-        PlayerControler.instence.isRun = false;
+        PlayerControler.instance.hitProbability = 11;
+        PlayerControler.instance.isRun = false;
         EnemyControl enemy = Game.Place(Game.Enemies()[0], Player.position + Player.forward * 1.2f, Player.position + Player.forward * 10);
         Game.Do("tap");
         for (int i = 0; i < 3600 && enemy.transform.parent == Player; i++)
@@ -56,7 +56,7 @@ public class MatchTests
     {
         Game.Match();
         Game.Enemies().ToList().ForEach(e => Game.Place(e, new Vector3(10, 0, 5), new Vector3(10, 0, 5)));
-        Animator animator = PlayerControler.instence.animator;
+        Animator animator = PlayerControler.instance.animator;
         Game.Do("tap");
         Assert.Equal(3, animator.GetInteger("isrun"));
         Game.Do("wait 0.9");
@@ -89,7 +89,7 @@ public class MatchTests
             Host.Frame();
         }
         Assert.Equal("enemy", Player.parent.tag);
-        Assert.False(PlayerControler.instence.etc.enabled);
+        Assert.False(PlayerControler.instance.etc.enabled);
         Assert.True(Game.Find("stuggleImg").activeSelf);
         Assert.True(Game.Count("vibrate") > 0);
         Game.Do("wait 5.3");
@@ -123,8 +123,8 @@ public class MatchTests
         Assert.Equal(2, enemy.childCount);
         Assert.Equal(0, Player.position.y);
         Game.Do("wait 2.1");
-        Assert.True(PlayerControler.instence.etc.enabled && PlayerControler.instence.isRun);
-        Assert.Equal(1, PlayerControler.instence.animator.GetInteger("isrun"));
+        Assert.True(PlayerControler.instance.etc.enabled && PlayerControler.instance.isRun);
+        Assert.Equal(1, PlayerControler.instance.animator.GetInteger("isrun"));
         Game.Do("wait 3");
         Assert.False(SDKManager._instance.isDie);
         Assert.NotEqual(enemies[0].transform, enemies[1].transform.parent);
@@ -189,7 +189,7 @@ public class MatchTests
         Game.Do("wait 0.1\nclick manager OnWdButtonClick\nclick manager OnAddLevelClick\nclick manager InvincivbleCall 1\nclick manager startGame 0\nwait 4.2");
         Assert.Equal(1, Game.Count("ShowVideoAd 2"));
         Assert.Equal(1, Game.Count("ShowVideoAd 3"));
-        Assert.True(PlayerControler.instence.wdEffect.activeSelf);
+        Assert.True(PlayerControler.instance.wdEffect.activeSelf);
         EnemyControl enemy = Facing();
         Game.Do("wait 0.1");
         Assert.Equal(1, enemy.ani.GetInteger("enemy3"));
@@ -198,6 +198,6 @@ public class MatchTests
         Game.Do("wait 10");
         Assert.Null(Player.parent);
         Game.Do("wait 10");
-        Assert.False(PlayerControler.instence.wdEffect.activeSelf || PlayerControler.instence.isInvincible);
+        Assert.False(PlayerControler.instance.wdEffect.activeSelf || PlayerControler.instance.isInvincible);
     }
 }

@@ -59,7 +59,7 @@ public class MenuTests
     {
         Game.Start();
         Game.Do("click sound1 SetActive false\nclick sound2 SetActive true\nwait 0.1\nclick manager setSound");
-        Assert.True(UIControler.instence.bgm.mute && UIControler.instence.click.mute);
+        Assert.True(UIControler.instance.bgm.mute && UIControler.instance.click.mute);
         Assert.Equal(0, PlayerPrefs.GetInt("audioSource"));
         Assert.Equal(1, Game.Count("♪ click (muted)"));
     }
@@ -90,7 +90,7 @@ public class MenuTests
         Assert.False(Game.Find("lockImg").activeSelf);
         Assert.Equal(1, Game.Count("ShowVideoAd 1"));
 
-        Transform heads = UIControler.instence.headParent;
+        Transform heads = UIControler.instance.headParent;
         Game.Do("click manager skinToggleClick true\nclick manager setPlayerSkin 1\nwait 0.1");
         Assert.Equal("head_2(Clone)", heads.GetChild(0).name);
         Game.Do("click manager setPlayerSkin -1\nwait 0.1");
@@ -110,7 +110,7 @@ public class MenuTests
 
         Game.Do("click manager setPlayerSkin 1\nclick manager startGame 0");
         Assert.Equal("游客", PlayerPrefs.GetString("playerName"));
-        Assert.Equal("游客", PlayerControler.instence.nameLabel.text);
+        Assert.Equal("游客", PlayerControler.instance.nameLabel.text);
         Text timer = Game.Find("TimerLabel").GetComponent<Text>();
         foreach (string shown in new[] { "3", "2", "1", "0" })
         {
@@ -122,7 +122,7 @@ public class MenuTests
         Assert.Equal(8, Manager._instance.enemyNum);
         Assert.Equal(8, enemies.Select(e => e.nameLabel.text).Distinct().Count());
         Assert.All(Manager._instance.enemyPosList1, p => Assert.True(p.x >= -17 && p.x < 17 && p.z >= -8 && p.z < 3));
-        Assert.Equal(1, PlayerControler.instence.animator.GetInteger("isrun"));
+        Assert.Equal(1, PlayerControler.instance.animator.GetInteger("isrun"));
         Assert.Equal(1, Game.Find("Main Camera").GetComponent<Animator>().GetInteger("CameraAnim"));
     }
 
