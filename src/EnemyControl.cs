@@ -324,7 +324,7 @@ public class EnemyControl : MonoBehaviour
 
     void setPoint()
     {
-        if (UIControler.customsNum == 0)
+        if (UIControler.levelNum == 0)
         {
 
             for (int i = 0; i < Manager._instance.enemyPosList1.Length; i++)
@@ -336,7 +336,7 @@ public class EnemyControl : MonoBehaviour
                 point = new Vector3(posX, 0, posY);
             }
         }
-        else if (UIControler.customsNum == 1)
+        else if (UIControler.levelNum == 1)
         {
             for (int i = 0; i < Manager._instance.enemyPosList1.Length; i++)
             {
@@ -347,7 +347,7 @@ public class EnemyControl : MonoBehaviour
                 point = new Vector3(posX, 0, posY);
             }
         }
-        else if (UIControler.customsNum == 2)
+        else if (UIControler.levelNum == 2)
         {
             for (int i = 0; i < Manager._instance.enemyPosList1.Length; i++)
             {

@@ -24,12 +24,12 @@ public class ResultPanel : MonoBehaviour {
             Manager._instance.InterstitialPlay(1);
         }
         // Level counter goes 0, 1, 2 and back to 0, and is saved on every result screen.
-        UIControler.customsNum++;
-        if(UIControler.customsNum >= 3)
+        UIControler.levelNum++;
+        if(UIControler.levelNum >= 3)
         {
-            UIControler.customsNum = 0;
+            UIControler.levelNum = 0;
         }
-        PlayerPrefs.SetInt("customsNum", UIControler.customsNum);
+        PlayerPrefs.SetInt("customsNum", UIControler.levelNum);
     }
 
     void Start () {

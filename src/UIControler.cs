@@ -29,7 +29,7 @@ public class UIControler : MonoBehaviour
     public int sceneType;//1代表玩家 2代表敌人
     private int skinCountBtCount = 0; //记录点击皮肤次数
     [HideInInspector]
-    public static int customsNum;
+    public static int levelNum;
     public Transform maps;
     public GameObject enemys;
     public GameObject failPanel;
@@ -74,20 +74,20 @@ public class UIControler : MonoBehaviour
         }
         if (PlayerPrefs.HasKey("customsNum"))
         {
-            customsNum = PlayerPrefs.GetInt("customsNum");
+            levelNum = PlayerPrefs.GetInt("customsNum");
         }
         // mapCount is set by its field initializer before Awake runs, so a saved map index of 3 or
         // more falls back to map 0.
-        if (customsNum >= mapCount)
+        if (levelNum >= mapCount)
         {
-            customsNum = 0;
+            levelNum = 0;
         }
 
-        // Only the child of maps at index customsNum stays active. StartAction uses the same index
+        // Only the child of maps at index levelNum stays active. StartAction uses the same index
         // to pick enemy spawn ranges.
         for (int i = 0; i < maps.childCount; i++)
         {
-            if (i == customsNum)
+            if (i == levelNum)
             {
                 maps.GetChild(i).gameObject.SetActive(true);
             }
@@ -371,7 +371,7 @@ public class UIControler : MonoBehaviour
         // Always eight enemies. Integer Random.Range excludes its upper bound, so map 0 gives x in
         // -17..16 and z in -8..2. Float overloads include it, so map 1 gives z from -5.5 to 11.
         Manager._instance.enemyPosList1 = new Vector3[8];
-        if(customsNum == 0)
+        if(levelNum == 0)
         {
             for (int i = 0; i < Manager._instance.enemyPosList1.Length; i++)
             {
@@ -380,7 +380,7 @@ public class UIControler : MonoBehaviour
                 Manager._instance.enemyPosList1[i] = new Vector3(x, 0, z);
             }
         }
-        else if (customsNum == 1)
+        else if (levelNum == 1)
         {
             for (int i = 0; i < Manager._instance.enemyPosList1.Length; i++)
             {
@@ -389,7 +389,7 @@ public class UIControler : MonoBehaviour
                 Manager._instance.enemyPosList1[i] = new Vector3(x, 0, z);
             }
         }
-        else if (customsNum == 2)
+        else if (levelNum == 2)
         {
             for (int i = 0; i < Manager._instance.enemyPosList1.Length; i++)
             {
@@ -470,13 +470,13 @@ public class UIControler : MonoBehaviour
     public void backClick()
     {
         isOne = false;
-        if (customsNum > mapCount)
+        if (levelNum > mapCount)
         {
-            customsNum = 0;
+            levelNum = 0;
         }
         for (int i = 0; i < maps.childCount; i++)
         {
-            if (i == customsNum)
+            if (i == levelNum)
             {
                 maps.GetChild(i).gameObject.SetActive(true);
             }

@@ -14,7 +14,7 @@ static class Game
     public static void Start(string ad = "0", Action saved = null)
     {
         PlayerPrefs.DeleteAll();
-        UIControler.customsNum = 0;
+        UIControler.levelNum = 0;
         AndroidJavaObject.adType = ad;
         UnityEngine.Random.InitState(1);
         Console.SetOut(Output = new StringWriter());

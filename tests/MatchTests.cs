@@ -178,7 +178,7 @@ public class MatchTests
         foreach (int map in new[] { 1, 2, 0 })
         {
             Game.Do("click resultPanel SetActive true\nclick resultPanel SetActive false");
-            Assert.Equal(map, UIControler.customsNum);
+            Assert.Equal(map, UIControler.levelNum);
         }
     }
 
