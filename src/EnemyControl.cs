@@ -37,7 +37,7 @@ public class EnemyControl : MonoBehaviour
     public Transform headParent;
 
     public Transform enemyCanvas;
-    private Transform cameras;
+    private Transform mainCamera;
 
     public UnityEngine.UI.Text nameLabel;
 
@@ -45,7 +45,7 @@ public class EnemyControl : MonoBehaviour
     {
         uiControler = GameObject.Find("manager").GetComponent<UIControler>();
 
-        cameras = GameObject.Find("GamePoint").transform.Find("Main Camera");
+        mainCamera = GameObject.Find("GamePoint").transform.Find("Main Camera");
 
         ani.SetInteger("enemy", 1);
 
@@ -82,15 +82,15 @@ public class EnemyControl : MonoBehaviour
 
             int j = Random.Range(1, 14);
 
-            GameObject texture = Resources.Load(("head/head_") + (j)) as GameObject;
+            GameObject headPrefab = Resources.Load("head/head_" + j) as GameObject;
 
-            GameObject objx = Instantiate(texture);
+            GameObject head = Instantiate(headPrefab);
 
-            objx.transform.SetParent(headParent);
+            head.transform.SetParent(headParent);
 
-            objx.transform.localPosition = Vector3.zero;
+            head.transform.localPosition = Vector3.zero;
 
-            objx.transform.localEulerAngles = Vector3.zero;
+            head.transform.localEulerAngles = Vector3.zero;
         }
 
     }
@@ -103,7 +103,7 @@ public class EnemyControl : MonoBehaviour
 
     void Update()
     {
-        enemyCanvas.LookAt(new Vector3(cameras.position.x, enemyCanvas.position.y, cameras.position.z));
+        enemyCanvas.LookAt(new Vector3(mainCamera.position.x, enemyCanvas.position.y, mainCamera.position.z));
 
         EnemyAnim(target, new Vector3(0.965f, 1.252f, -0.745f));
 
@@ -170,13 +170,13 @@ public class EnemyControl : MonoBehaviour
         //检测障碍物
         RaycastHit hit;
 
-        Vector3 posh = new Vector3(transform.position.x, transform.position.y + 0.8f, transform.position.z);
+        Vector3 chestPos = new Vector3(transform.position.x, transform.position.y + 0.8f, transform.position.z);
 
         Vector3 pos = new Vector3(transform.position.x, transform.position.y + 0.5f, transform.position.z);
 
         // This is a chest-height ray whose reach is the max distance of 1. Scaling the direction
         // by 1.2 does not lengthen it.
-        if (Physics.Raycast(posh, transform.forward * 1.2f, out hit, 1))
+        if (Physics.Raycast(chestPos, transform.forward * 1.2f, out hit, 1))
         {
             if (hit.transform != transform)
             {
@@ -227,7 +227,7 @@ public class EnemyControl : MonoBehaviour
                 }
             }
         }
-        Debug.DrawRay(posh, transform.forward * 1.2f, Color.red);
+        Debug.DrawRay(chestPos, transform.forward * 1.2f, Color.red);
 
 
         // This lower, shorter ray picks a new point when it meets an edge collider.
@@ -247,9 +247,7 @@ public class EnemyControl : MonoBehaviour
     {
 
         // The throw comes after a whole number of seconds, 2 to 5.
-        int runm = Random.Range(2, 6);
-
-        yield return new WaitForSeconds(runm);
+        yield return new WaitForSeconds(Random.Range(2, 6));
 
         Throw();
     }
@@ -331,9 +329,9 @@ public class EnemyControl : MonoBehaviour
             {
                 float posX = Random.Range(-17, -18);
 
-                float posY = Random.Range(-9, 15);
+                float posZ = Random.Range(-9, 15);
 
-                point = new Vector3(posX, 0, posY);
+                point = new Vector3(posX, 0, posZ);
             }
         }
         else if (UIControler.levelNum == 1)
@@ -342,9 +340,9 @@ public class EnemyControl : MonoBehaviour
             {
                 float posX = Random.Range(-12, 8);
 
-                float posY = Random.Range(-12f, 13f);
+                float posZ = Random.Range(-12f, 13f);
 
-                point = new Vector3(posX, 0, posY);
+                point = new Vector3(posX, 0, posZ);
             }
         }
         else if (UIControler.levelNum == 2)
@@ -353,9 +351,9 @@ public class EnemyControl : MonoBehaviour
             {
                 float posX = Random.Range(-15, 16);
 
-                float posY = Random.Range(-7f, 8);
+                float posZ = Random.Range(-7f, 8);
 
-                point = new Vector3(posX, 0, posY);
+                point = new Vector3(posX, 0, posZ);
             }
         }
 

@@ -129,8 +129,8 @@ public class Manager : MonoBehaviour {
         SDKManager._instance.Shake();
         GameObject obj = Resources.Load("UI/PopupHint") as GameObject;
         GameObject g = GameObject.Instantiate(obj) as GameObject;
-        Text Text = g.transform.Find("Text").GetComponent<Text>();
-        Text.text = Msg;
+        Text text = g.transform.Find("Text").GetComponent<Text>();
+        text.text = Msg;
         g.transform.SetParent(GameObject.Find("Canvas").transform);
         g.transform.localPosition = Vector3.zero;
         g.name = obj.name;

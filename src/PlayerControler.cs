@@ -99,10 +99,10 @@ public class PlayerControler : MonoBehaviour {
             {
                 
                 target.transform.SetParent(UIControler.instance.enemys.transform);
-                Rigidbody SCR = target.gameObject.AddComponent<Rigidbody>();
-                SCR.constraints = RigidbodyConstraints.FreezeRotationX;
+                Rigidbody body = target.gameObject.AddComponent<Rigidbody>();
+                body.constraints = RigidbodyConstraints.FreezeRotationX;
                 // Z rotation is frozen as well as X.
-                SCR.constraints |= RigidbodyConstraints.FreezeRotationZ;
+                body.constraints |= RigidbodyConstraints.FreezeRotationZ;
                 target.transform.GetComponent<CapsuleCollider>().enabled = true;
                 if (transform.childCount < 3)
                 {
@@ -278,18 +278,18 @@ public class PlayerControler : MonoBehaviour {
 
         transform.SetParent(transform.root);
         transform.GetComponent<CapsuleCollider>().enabled = true;
-        Rigidbody CR;
+        Rigidbody body;
         // Adds a Rigidbody only when there is none; the next line then reads whichever one is
         // present.
         if(transform.GetComponent<Rigidbody>()== null)
         {
-            CR = gameObject.AddComponent<Rigidbody>();
+            body = gameObject.AddComponent<Rigidbody>();
         }
-        CR = transform.GetComponent<Rigidbody>();
-        CR.constraints = RigidbodyConstraints.FreezeRotationX | RigidbodyConstraints.FreezeRotationZ;
+        body = transform.GetComponent<Rigidbody>();
+        body.constraints = RigidbodyConstraints.FreezeRotationX | RigidbodyConstraints.FreezeRotationZ;
         // Toggled on and then off so the body ends up non-kinematic and physics drives it.
-        CR.isKinematic = true;
-        CR.isKinematic = false;
+        body.isKinematic = true;
+        body.isKinematic = false;
         // Gives control back and turns the joystick on again 3 seconds after breaking free.
         Invoke("ReturnRun", 3F);
     }

@@ -402,13 +402,13 @@ public class UIControler : MonoBehaviour
         List<string> enemyHasNames = new List<string>();
         for (int i = 0; i < Manager._instance.enemyPosList1.Length; i++)
         {
-            GameObject gogo = GameObject.Instantiate(go);
-            gogo.transform.SetParent(enemys.transform);
-            gogo.transform.localPosition = Manager._instance.enemyPosList1[i];
-            EnemyControl enemyControl = gogo.GetComponent<EnemyControl>();
+            GameObject enemy = GameObject.Instantiate(go);
+            enemy.transform.SetParent(enemys.transform);
+            enemy.transform.localPosition = Manager._instance.enemyPosList1[i];
+            EnemyControl enemyControl = enemy.GetComponent<EnemyControl>();
             enemyControl.pointTran = Instantiate(enemyPoint, Manager._instance.enemyPosList1[i], Quaternion.identity).transform;
             // Random.Range(1, 11) gives 1..10, which matches the ten player colour textures.
-            gogo.transform.Find("Sphere001").GetComponent<SkinnedMeshRenderer>().materials[0].mainTexture = Resources.Load<Texture>("Material/enemy/man" + UnityEngine.Random.Range(1, 11));
+            enemy.transform.Find("Sphere001").GetComponent<SkinnedMeshRenderer>().materials[0].mainTexture = Resources.Load<Texture>("Material/enemy/man" + UnityEngine.Random.Range(1, 11));
 
             bool diff = false;
             int enemyNameCount =UnityEngine.Random.Range(0, SDKManager._instance.enemyNameArray.Length);
