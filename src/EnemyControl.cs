@@ -67,7 +67,7 @@ public class EnemyControl : MonoBehaviour
         // An event at the very end of the clip at index 2 calls PlayRun, so that animation returns
         // to running when it finishes.
         eve.functionName = "PlayRun";
-        eve.time = clip.length * 1f;
+        eve.time = clip.length;
         clip.AddEvent(eve);
 
 

@@ -32,7 +32,7 @@ public class Manager : MonoBehaviour {
         if (GameObject.Find("SDKManager") == null)
         {
             GameObject asset = Resources.Load("SDKManager") as GameObject;
-            GameObject go = GameObject.Instantiate(asset) as GameObject;
+            GameObject go = GameObject.Instantiate(asset);
             go.name = asset.name;
             DontDestroyOnLoad(go);
         }
@@ -128,7 +128,7 @@ public class Manager : MonoBehaviour {
         if (GameObject.Find("Canvas").transform.Find("PopupHint") != null) return;
         SDKManager._instance.Shake();
         GameObject obj = Resources.Load("UI/PopupHint") as GameObject;
-        GameObject g = GameObject.Instantiate(obj) as GameObject;
+        GameObject g = GameObject.Instantiate(obj);
         Text text = g.transform.Find("Text").GetComponent<Text>();
         text.text = Msg;
         g.transform.SetParent(GameObject.Find("Canvas").transform);

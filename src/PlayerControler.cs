@@ -44,7 +44,7 @@ public class PlayerControler : MonoBehaviour {
         AnimationClip clip = animator.runtimeAnimatorController.animationClips[4];
         AnimationEvent evt = new AnimationEvent();
         evt.functionName = "PlayRun";
-        evt.time = clip.length * 1.0f;
+        evt.time = clip.length;
         clip.AddEvent(evt);
 
         
@@ -74,7 +74,6 @@ public class PlayerControler : MonoBehaviour {
         }
         if (isFail)
         {
-            isFail = true;
             UIControler.instance.stuggleImg.SetActive(false);
         }
         // Each frame moves a newly grabbed enemy 0.1 units toward its carry pose until it arrives.

@@ -75,7 +75,7 @@ public class ResultPanel : MonoBehaviour {
                     // position 0 loads man1.
                     if (SDKManager._instance.textureUnLockStr[i] != 'j')
                     {
-                        print(model.name + string.Empty + i);
+                        print(model.name + i);
                         model.transform.Find("Sphere001").GetComponent<SkinnedMeshRenderer>().materials[0].mainTexture = Resources.Load<Texture>("Material/enemy/man" + (i+1));
                         showTheContainer.SetActive(true);
                         SDKManager._instance.skinLockNum = i;

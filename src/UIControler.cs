@@ -406,7 +406,7 @@ public class UIControler : MonoBehaviour
             enemy.transform.SetParent(enemys.transform);
             enemy.transform.localPosition = Manager._instance.enemyPosList1[i];
             EnemyControl enemyControl = enemy.GetComponent<EnemyControl>();
-            enemyControl.pointTran = Instantiate(enemyPoint, Manager._instance.enemyPosList1[i], Quaternion.identity).transform;
+            enemyControl.pointTran = Instantiate(enemyPoint, Manager._instance.enemyPosList1[i], Quaternion.identity);
             // Random.Range(1, 11) gives 1..10, which matches the ten player colour textures.
             enemy.transform.Find("Sphere001").GetComponent<SkinnedMeshRenderer>().materials[0].mainTexture = Resources.Load<Texture>("Material/enemy/man" + UnityEngine.Random.Range(1, 11));
 
